@@ -39,8 +39,8 @@ internal static class ReplacementManager
 
     /// <summary>
     /// Writes one replacement into the manager: Dying and Dead have their own clip fields, and any
-    /// other context is used as an index into droneSources. A context whose value is not a positive
-    /// index below droneSources.Count changes nothing, so Environment and the one-shot contexts,
+    /// other context is used as an index into droneSources. A context whose value is not an index
+    /// from zero below droneSources.Count changes nothing, so Environment and the one-shot contexts,
     /// which are negative, pass through without effect.
     /// </summary>
     private static void ReplaceClip(MusicContext context, ReplacementClip? replacementClip)
@@ -64,7 +64,7 @@ internal static class ReplacementManager
                     _musicManager.deadClip = replacementClip.Clip;
                     break;
                 default:
-                    if (sourceIndex > 0 && sourceIndex < _musicManager.droneSources.Count)
+                    if (sourceIndex >= 0 && sourceIndex < _musicManager.droneSources.Count)
                     {
                         _musicManager.droneSources[sourceIndex].clip = replacementClip.Clip;
                     }
