@@ -86,8 +86,8 @@ internal class MusicSelection
     }
 
     /// <summary>
-    /// GetFiles runs at once, but the Select is deferred: every enumeration of the result, such as
-    /// logging, Any or AddRange, builds new ReplacementClip objects for the same files.
+    /// Builds the folder's ReplacementClip objects once, so every list that takes them, such as
+    /// each layer's, holds the same object for a file.
     /// </summary>
     private static IEnumerable<ReplacementClip> GetTracks(DirectoryInfo configRoot, DirectoryInfo directory, MusicContext context, double repeatInterval)
     {
@@ -98,7 +98,8 @@ internal class MusicSelection
             replacementTracks = directory
                 .GetFiles()
                 .WhereSupported()
-                .Select(file => new ReplacementClip(configRoot.FullName, file.FullName, context, repeatInterval));
+                .Select(file => new ReplacementClip(configRoot.FullName, file.FullName, context, repeatInterval))
+                .ToList();
 
             LogTrackDiscoveries(replacementTracks);
         }
@@ -161,8 +162,8 @@ internal class MusicSelection
         }
 
         // Flattens every layer and context list and keeps the first clip for each ResolvedPath in
-        // enumeration order. Because GetTracks builds new objects on each enumeration, other lists
-        // can hold separate instances for the same file.
+        // enumeration order. GetTracks builds one object per file, so it is the same object that
+        // the other lists hold for that file.
         this.clipsSet = clips.Values
             .SelectMany(keyValuePairs => keyValuePairs)
             .SelectMany(keyValuePair => keyValuePair.Value)
