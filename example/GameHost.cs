@@ -67,6 +67,24 @@ public static class GameHost
         };
     }
 
+    /// <summary>
+    /// The world becomes the game's current one and finishes generating.
+    /// </summary>
+    public static void FinishWorld(WorldGeneration world)
+    {
+        WorldGeneration.world = world;
+        world.FinishWorldGeneration();
+    }
+
+    /// <summary>
+    /// One frame of the music manager, the given seconds after the last.
+    /// </summary>
+    public static void Update(MusicManager manager, float seconds)
+    {
+        Time.unscaledDeltaTime = seconds;
+        manager.Update();
+    }
+
     private static bool Run(string[] words, PreRunScript menu, MusicManager manager)
     {
         var command = words.FirstOrDefault();
@@ -83,17 +101,15 @@ public static class GameHost
                 new ConsoleScript().Start();
                 return true;
             case "world" when hasNumber || argument == "tutorial":
-                WorldGeneration.world = hasNumber
+                FinishWorld(hasNumber
                     ? new WorldGeneration { biomeDepth = number }
-                    : new WorldGeneration { biomeOverride = WorldGeneration.OverrideSceneType.Tutorial };
-                WorldGeneration.world.FinishWorldGeneration();
+                    : new WorldGeneration { biomeOverride = WorldGeneration.OverrideSceneType.Tutorial });
                 return true;
             case "start" when words.Length == 1:
                 manager.Start();
                 return true;
             case "update" when float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds):
-                Time.unscaledDeltaTime = seconds;
-                manager.Update();
+                Update(manager, seconds);
                 return true;
             case "play" when argument == "dying" || argument == "dead":
                 new AudioSource { clip = argument == "dying" ? manager.dyingClip : manager.deadClip }.Play();

@@ -12,18 +12,6 @@ using static PluginFixture;
 [Collection("Plugin")]
 public class GameTests
 {
-    private static void Advance(MusicManager manager, float seconds)
-    {
-        Time.unscaledDeltaTime = seconds;
-        manager.Update();
-    }
-
-    private static void FinishWorld(WorldGeneration world)
-    {
-        WorldGeneration.world = world;
-        world.FinishWorldGeneration();
-    }
-
     [Fact]
     public void ConsoleStartShowsTheVersionLine()
     {
@@ -58,17 +46,17 @@ public class GameTests
     {
         var manager = StartMusic(3);
 
-        FinishWorld(new WorldGeneration { biomeDepth = 4 });
+        GameHost.FinishWorld(new WorldGeneration { biomeDepth = 4 });
         Assert.Equal("game:biome3", manager.biomeMusic[3].songs.Single().name);
         Assert.Equal(Track("Environment/a.mp3"), manager.biomeMusic[4].songs.Single().name);
         Assert.Equal(Track("Dying/a.ogg"), manager.dyingClip.name);
 
-        FinishWorld(new WorldGeneration { biomeOverride = WorldGeneration.OverrideSceneType.Tutorial });
+        GameHost.FinishWorld(new WorldGeneration { biomeOverride = WorldGeneration.OverrideSceneType.Tutorial });
         Assert.Equal(Track("LayerOverrides/Tutorial/Environment/tutorial.ogg"), manager.biomeMusic[0].songs.Single().name);
 
         var output = Capture(() =>
         {
-            FinishWorld(new WorldGeneration { biomeDepth = 11 });
+            GameHost.FinishWorld(new WorldGeneration { biomeDepth = 11 });
             new AudioSource().PlayOneShot(GameHost.Clip("levelup"));
         });
         Assert.Contains("[Warning:CustomizableOST] Unrecognized/unsupported biome layer value 11.", output);
@@ -80,7 +68,7 @@ public class GameTests
     {
         var before = TimeKeeper.Current;
 
-        Advance(GameHost.NewMusicManager(), 0.5f);
+        GameHost.Update(GameHost.NewMusicManager(), 0.5f);
         Assert.Equal(before + 0.5, TimeKeeper.Current);
 
         TimeKeeper.AddDelta(double.PositiveInfinity);
@@ -94,23 +82,23 @@ public class GameTests
         // Pain is drone source 0 with a 30 s interval; Wasteland is not the first layer.
         var manager = StartMusic(3);
         var source = manager.droneSources[0];
-        Advance(manager, 1);
+        GameHost.Update(manager, 1);
         source.Play();
         var first = source.clip.name;
 
         source.Pause();
-        Advance(manager, 40);
+        GameHost.Update(manager, 40);
         source.Play();
         var second = source.clip.name;
         Assert.NotEqual(first, second);
 
         source.Stop();
-        Advance(manager, 40);
+        GameHost.Update(manager, 40);
         source.Play();
         Assert.Equal(first, source.clip.name);
 
         source.Stop();
-        Advance(manager, 5);
+        GameHost.Update(manager, 5);
         source.Play();
         Assert.Equal(first, source.clip.name);
     }
