@@ -24,7 +24,7 @@ internal static class ClipLoader
             { ".wav", AudioType.WAV },
             { ".aif", AudioType.AIFF },
             { ".aiff", AudioType.AIFF },
-            { ".acc", AudioType.ACC },
+            { ".aac", AudioType.ACC },
             { ".mp3", AudioType.MPEG },
             { ".mpg", AudioType.MPEG },
             { ".mpeg", AudioType.MPEG }
@@ -47,7 +47,7 @@ internal static class ClipLoader
         }
 
         using var request = UnityWebRequestMultimedia.GetAudioClip(
-            path: fullPath,
+            uri: fullPath,
             audioType: audioType);
 
         // The returned async operation is discarded; the loop below polls isDone, so the calling

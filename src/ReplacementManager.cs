@@ -282,15 +282,16 @@ internal static class ReplacementManager
         // Replace environment musics.
         IReadOnlyList<ReplacementClip>? environments = 
             _selection?.Clips[_layer.Value][MusicContext.Environment];
-        if (environments != null && environments.Any())
+        if (environments != null && environments.Any(replacement => replacement.Clip != null))
         {
             Logger.LogInfo(
                 $"Replacing environment music for '{layerValue}' layer.");
             // Environment songs replace the whole song array for this depth, one entry per
-            // configured replacement.
+            // replacement that loads.
             _musicManager.biomeMusic[layer].songs =
                 environments
                     .Select(replacement => replacement.Clip)
+                    .OfType<AudioClip>()
                     .ToArray();
         }
     }

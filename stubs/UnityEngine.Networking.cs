@@ -61,9 +61,9 @@ public class UnityWebRequest : IDisposable
 
 public static class UnityWebRequestMultimedia
 {
-    public static UnityWebRequest GetAudioClip(string path, AudioType audioType)
+    public static UnityWebRequest GetAudioClip(string uri, AudioType audioType)
     {
-        return new UnityWebRequest(path);
+        return new UnityWebRequest(uri);
     }
 }
 
