@@ -12,7 +12,7 @@ using BepInEx;
 using HarmonyLib;
 using System.IO;
 
-[BepInPlugin("com.Ralmevan.CustomizableOST", "CustomizableOST", "1.0.0")]
+[BepInPlugin(ModGUID, ModName, ModVersion)]
 public class Plugin : BaseUnityPlugin
 {
     public static Plugin Instance { get; private set; }
