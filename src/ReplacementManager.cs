@@ -123,11 +123,11 @@ internal static class ReplacementManager
         string clipName = clip.name;
         // Takes the first matching entry, or null when no key occurs; for example, a clip named
         // "levelup2" gives LevelUp.
-        MusicContext? e = (from clipNameAndContext in _oneShots where clipName.Contains(clipNameAndContext.Key) select (MusicContext?)clipNameAndContext.Value).FirstOrDefault();
-        if (e != null && _selection != null && _layer != null)
+        MusicContext? context = (from clipNameAndContext in _oneShots where clipName.Contains(clipNameAndContext.Key) select (MusicContext?)clipNameAndContext.Value).FirstOrDefault();
+        if (context != null && _selection != null && _layer != null)
         {
             ReplacementClip? maybeReplacement = _selection.GetReplacement(
-                _layer.Value, e.Value, currentTime);
+                _layer.Value, context.Value, currentTime);
             if (maybeReplacement != null && maybeReplacement.Clip != null)
             {
                 // Because clip is passed by reference from the prefix, the game's PlayOneShot
