@@ -238,9 +238,9 @@ internal static class ReplacementManager
         }
 
         // Get current layer.
-        int layer = WorldGeneration.world.biomeDepth;
+        int depth = WorldGeneration.world.biomeDepth;
         // Depth maps directly onto Layer; for example, 3 becomes Wasteland.
-        Layer layerValue = (Layer)layer;
+        Layer layerValue = (Layer)depth;
         if (WorldGeneration.world.biomeOverride ==
             WorldGeneration.OverrideSceneType.Tutorial)
         {
@@ -248,7 +248,7 @@ internal static class ReplacementManager
             // we need to change it.
             layerValue = Layer.Tutorial;
             // The int stays 0 so that biomeMusic is indexed at its first entry for the tutorial.
-            layer = 0;
+            depth = 0;
         }
         
         // Depths outside the enum, such as 11, leave no layer selected, so the playback hooks stop
@@ -256,7 +256,7 @@ internal static class ReplacementManager
         if (!Enum.IsDefined(typeof(Layer), layerValue))
         {
             Logger.LogWarning(
-                $"Unrecognized/unsupported biome layer value {layer}.");
+                $"Unrecognized/unsupported biome layer value {depth}.");
             _layer = null;
             return;
         }
@@ -288,7 +288,7 @@ internal static class ReplacementManager
                 $"Replacing environment music for '{layerValue}' layer.");
             // Environment songs replace the whole song array for this depth, one entry per
             // replacement that loads.
-            _musicManager.biomeMusic[layer].songs =
+            _musicManager.biomeMusic[depth].songs =
                 environments
                     .Select(replacement => replacement.Clip)
                     .OfType<AudioClip>()
