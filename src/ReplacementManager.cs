@@ -183,9 +183,9 @@ internal static class ReplacementManager
     /// Called from the manager's Start postfix; the originals are captured here, before any
     /// replacement is applied to this manager.
     /// </summary>
-    public static void SetMusicManagerInstance(MusicManager __instance)
+    public static void SetMusicManagerInstance(MusicManager musicManager)
     {
-        _musicManager = __instance;
+        _musicManager = musicManager;
         _musicManagerOriginals = new MusicManagerOriginals(_musicManager);
     }
 
@@ -194,23 +194,23 @@ internal static class ReplacementManager
     /// </summary>
     private static List<AudioClip>? _menuOriginals = null;
         
-    public static void ReplaceMainMenu(PreRunScript __instance)
+    public static void ReplaceMainMenu(PreRunScript preRunScript)
     {
         if (_selection != null && _selection.MainMenuSelection.Any())
         {
             // Copies the game's list so RestoreMainMenu can put it back; nothing changes when no
             // menu replacement exists.
-            _menuOriginals = __instance.menuSongs.ToList();
-            __instance.menuSongs = 
+            _menuOriginals = preRunScript.menuSongs.ToList();
+            preRunScript.menuSongs = 
                 _selection.MainMenuSelection.ToList();
         }
     }
     
-    public static void RestoreMainMenu(PreRunScript __instance)
+    public static void RestoreMainMenu(PreRunScript preRunScript)
     {
         if (_menuOriginals != null)
         {
-            __instance.menuSongs = _menuOriginals.ToList();
+            preRunScript.menuSongs = _menuOriginals.ToList();
             // Cleared so a second call leaves the menu untouched.
             _menuOriginals = null;
         }
